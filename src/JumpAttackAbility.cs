@@ -101,7 +101,7 @@ public class JumpAttackAbility : ActiveAbility
                 {
                     if (Attacked != null) { Attacked(this, health); }
                     // Damage grows by addAttackValue per level, so at level 3 the hit deals 100 +
-                    // 3 * 10 = 130. perLevelDamageBonus plays no part in this sum.
+                    // 3 * 10 = 130.
                     if (health.ApplyDamage(this, "jump attack from " + this.animal.name, damage + level * addAttackValue) && Kill != null) { Kill(animal); }
                 }
                 // Returning true even when the target's health is already zero still ends the jump
@@ -150,7 +150,7 @@ public class JumpAttackAbility : ActiveAbility
         // The remote baseLevel replaces the base damage, and regeneration replaces the base
         // cooldown.
         damage = data.baseLevel;
-        perLevelDamageBonus = data.perLevelBonus;
+        addAttackValue = data.perLevelBonus;
         baseCooldown = data.regeneration;
         perLevelCoolDownBonus = data.perLevelRegenerationBonus;
     }

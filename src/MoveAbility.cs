@@ -80,7 +80,8 @@ public class MoveAbility : BaseMoveAbility
 
     public override void Act()
     {
-        base.Act();
+        // Casts here rather than through base.Act, which would also move, so one tick moves once.
+        if (playerAbility) { CastPlayerJoystick(); } else { CastBotMovement(); }
         // Backward input is scaled down; with 0.3, full reverse gives 0.3 of forward speed.
         if (moveDirection.z < 0)
         {

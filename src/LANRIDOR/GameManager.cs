@@ -240,8 +240,7 @@ namespace LANRIDOR {
                 OnAdsLoaded(true);
             }
 
-            // These are static events and are subscribed on every Awake. OnDestroy unsubscribes
-            // only the ads listener, so each scene load adds another handler.
+            // These are static events: OnDestroy unsubscribes them again, so each press acts once.
             LANRIDORCheatGUI.OnAddMoney += AddMoney;
             LANRIDORCheatGUI.OnClearPrefs += ClearPrefs;
         }
@@ -304,6 +303,9 @@ namespace LANRIDOR {
 
         void OnDestroy() {
             GBNHZinit.RemoveOnLoadListener(OnAdsLoaded);
+            LANRIDORCheatGUI.OnWinLevel -= CompleteMission;
+            LANRIDORCheatGUI.OnAddMoney -= AddMoney;
+            LANRIDORCheatGUI.OnClearPrefs -= ClearPrefs;
         }
 
         void Init() {

@@ -1,0 +1,8 @@
+namespace HomeSurvival2
+{
+    public enum Age
+    {
+        Child,
+        Adult
+    }
+}

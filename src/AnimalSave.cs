@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class AnimalSave
+{
+    public string name;
+    public bool isHunter;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks the parent of the children its MakeChildAbility spawns.
+/// </summary>
+public class ParentAbility : PassiveAbility
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Named in the allies' required abilities only.
+/// </summary>
+public class SpawnAlliesAbility : ActiveAbility
+{
+}

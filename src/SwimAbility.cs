@@ -1,0 +1,48 @@
+using UnityEngine;
+
+/// <summary>
+/// Swimming: moves along its forward, up or down as it is pitched; no gravity while active.
+/// </summary>
+[Prefix("Плавание", "Swim")]
+public class SwimAbility : BaseMoveAbility
+{
+    protected override void CastPlayerJoystick()
+    {
+        var joystick = Player.Instance.Joystick;
+        moveDirection = new Vector3(joystick.x, 0, joystick.y);
+    }
+
+    protected override void CastBotMovement()
+    {
+        if (pathFindAbility.active)
+        {
+            moveDirection = pathFindAbility.moveDirection;
+        }
+    }
+
+    protected override void Move()
+    {
+        var velocity = animal.animalTransform.forward * moveDirection.z * moveSpeed * speedMultiplier;
+        if (animal.cc != null)
+        {
+            animal.cc.Move(velocity * refreshTime);
+        }
+        else
+        {
+            animal.rb.velocity = velocity;
+        }
+        animal.animalTransform.eulerAngles += Vector3.up * moveDirection.x * rotateSpeed * refreshTime;
+    }
+
+    protected override void OnActivate()
+    {
+        base.OnActivate();
+        animal.useGravity = false;
+    }
+
+    protected override void OnDeactivate()
+    {
+        base.OnDeactivate();
+        animal.useGravity = true;
+    }
+}

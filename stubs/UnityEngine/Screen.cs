@@ -1,0 +1,9 @@
+// Stand-in for Unity's UnityEngine.Screen: the screen size, settable here since there is no screen.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width { get; set; } = 1920;
+        public static int height { get; set; } = 1080;
+    }
+}

@@ -175,9 +175,9 @@ public static class Scenes
         var gm = Common(GameManager.GameState.Game, GameManager.GameState.Pause, GameManager.GameState.Shop,
             GameManager.GameState.Win, GameManager.GameState.Lose, GameManager.GameState.Map, GameManager.GameState.Tutorial);
         var canvas = gm.loadingPanel.transform.parent;
-        var shopPanel = gm.panels.Find(p => p.state == GameManager.GameState.Shop).gameObjects[0].transform;
-        Add<ShopController>("ShopController", shopPanel);
-        Add<ShopItem>("Item", shopPanel);
+        var shop = gm.panels.Find(p => p.state == GameManager.GameState.Shop);
+        shop.interfaceType = InterfaceTypes.Classic;
+        Add<ShopItem>("Item", Add<ShopController>("ShopController", shop.gameObjects[0].transform).transform);
         Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(400, 1, 400), false);
 
         // Prefabs lie under an inactive object, as assets do: they run only as clones.

@@ -114,7 +114,6 @@ internal static class Runtime
         }
         foreach (var part in parts)
         {
-            (part as MonoBehaviour)?.StopAllCoroutines();
             if (part is Behaviour behaviour && behaviour.live && !part.destroyed)
             {
                 behaviour.live = false;
@@ -125,6 +124,8 @@ internal static class Runtime
         gameObject?.transform.parentTransform?.children.Remove(gameObject.transform);
         foreach (var part in parts)
         {
+            // After OnDisable/OnDestroy, which may have started coroutines on the parts.
+            (part as MonoBehaviour)?.StopAllCoroutines();
             part.destroyed = true;
             part.gameObject.components.Remove(part);
             components.Remove(part);

@@ -243,6 +243,7 @@ public static class Scenes
         allies.triggerCollider = trigger;
         allies.button = Button("Allies", controls, allies.Act, true);
         var makeChild = Ability<MakeChildAbility>(player);
+        makeChild.disableAbilityItself = false; // it deactivates itself while its birth coroutine runs
         makeChild.triggerCollider = trigger;
         makeChild.button = Button("MakeChild", controls, makeChild.Act, true);
         Ability<ParentAbility>(player);

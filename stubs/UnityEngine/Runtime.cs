@@ -125,6 +125,7 @@ internal static class Runtime
         gameObject?.transform.parentTransform?.children.Remove(gameObject.transform);
         foreach (var part in parts)
         {
+            (part as MonoBehaviour)?.StopAllCoroutines(); // also those started by OnDisable/OnDestroy
             part.destroyed = true;
             part.gameObject.components.Remove(part);
             components.Remove(part);

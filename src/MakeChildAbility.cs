@@ -185,6 +185,7 @@ public class MakeChildAbility : ActiveAbility, IItemChecker
             Done();
         }
         moveAbility.RemoveDeactivator(this);
+        RemoveDeactivator(this);
         // Clearing every activator requires a new home trigger before the next birth.
         while (activators.Count > 0)
         {

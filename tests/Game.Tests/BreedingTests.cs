@@ -81,7 +81,7 @@ public class BreedingTests : World
         Assert.Equal(1, done);
         Assert.Equal(1, Mission.Instance.tasks[1].progress);
         Host.Run(31);
-        Assert.DoesNotContain(born[0], make.deactivators);
+        Assert.Empty(make.deactivators);
     }
 
     [Fact]

@@ -116,8 +116,6 @@ public class FlowTests : World
         Assert.Equal(S.Lose, Gm.state);
         GBNHZshow.Instance.currentRewardType = 2;
         Gm.GetReward();
-        GBNHZshow.Instance.currentRewardType = 0;
-        GBNHZinit.delays.Clear();
         Assert.Equal((S.Game, 1f, health.maxValue), (Gm.state, Time.timeScale, health.Value));
     }
 

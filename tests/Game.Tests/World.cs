@@ -15,6 +15,8 @@ public abstract class World
         LANRIDORCloud.currentBookId = null;
         LANRIDORCloud.sheetUrlFormat = null;
         CoolTool.cheats = false;
+        GBNHZinit.delays.Clear();
+        GBNHZshow.Instance.currentRewardType = 0;
         typeof(LANRIDOR.GameManager).GetField("balanceSheet", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 

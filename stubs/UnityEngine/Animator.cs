@@ -12,11 +12,9 @@ namespace UnityEngine
 
         public float GetFloat(string name) => floats.TryGetValue(name, out float value) ? value : 0f;
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public int GetInteger(string name) => integers.TryGetValue(name, out int value) ? value : 0;
         public void SetInteger(string name, int value) { integers[name] = value; }
         public bool GetBool(string name) => bools.TryGetValue(name, out bool value) && value;
         public void SetBool(string name, bool value) { bools[name] = value; }
         public void SetTrigger(string name) { bools[name] = true; }
-        public void ResetTrigger(string name) { bools[name] = false; }
     }
 }

@@ -1,16 +1,7 @@
-// Stand-in for Unity's UnityEngine.Assertions: the namespace with a minimal Assert.
-using System;
-
+// Stand-in for Unity's UnityEngine.Assertions: LevelButton.cs names the namespace and calls nothing in it.
 namespace UnityEngine.Assertions
 {
     public static class Assert
     {
-        public static void IsTrue(bool condition)
-        {
-            if (!condition)
-            {
-                throw new Exception("Assertion failed. Value was False");
-            }
-        }
     }
 }

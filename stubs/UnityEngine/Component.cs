@@ -40,5 +40,4 @@ public class Behaviour : Component
         }
     }
 
-    public bool isActiveAndEnabled => live;
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue) => ints.TryGetValue(key, out int value) ? value : defaultValue;
         public static void SetInt(string key, int value) { ints[key] = value; }
         public static bool HasKey(string key) => ints.ContainsKey(key);
-        public static void DeleteKey(string key) { ints.Remove(key); }
         public static void DeleteAll() { ints.Clear(); }
     }
 }

@@ -15,6 +15,5 @@ namespace UnityEngine
 
         public Vector3 direction { get => rayDirection; set => rayDirection = value.normalized; }
 
-        public Vector3 GetPoint(float distance) => origin + rayDirection * distance;
     }
 }

@@ -30,12 +30,6 @@ namespace UnityEngine
             }
         }
 
-        public Material sharedMaterial
-        {
-            get => sharedMaterialValue;
-            set { sharedMaterialValue = value; instanceMaterial = null; }
-        }
-
         // As in Unity, reading `material` gives this renderer its own copy of the shared material.
         public Material material
         {

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Net.Http;
 using System.Reflection;
-using System.Text;
+using Microsoft.VisualBasic.FileIO;
 using UnityEngine;
 
 /// <summary>
@@ -47,7 +47,7 @@ public static class LANRIDORCloud
                 }
             }
             var rows = ParseCsv(text);
-            var fields = new FieldInfo[rows[0].Count];
+            var fields = new FieldInfo[rows[0].Length];
             for (int i = 0; i < fields.Length; i++)
             {
                 fields[i] = typeof(T).GetField(rows[0][i].Trim(), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
@@ -57,7 +57,7 @@ public static class LANRIDORCloud
             {
                 // Boxed, so that fields of a struct row are set too.
                 object item = new T();
-                for (int i = 0; i < fields.Length && i < rows[r].Count; i++)
+                for (int i = 0; i < fields.Length && i < rows[r].Length; i++)
                 {
                     // Unknown columns are skipped; an empty cell keeps the field's default.
                     if (fields[i] != null && rows[r][i].Length > 0)
@@ -90,56 +90,18 @@ public static class LANRIDORCloud
     }
 
     /// <summary>
-    /// Comma separated rows; a field in double quotes may hold commas, line breaks and "" for a quote.
-    /// Blank lines are skipped.
+    /// Comma separated rows; a field in double quotes may hold commas and "" for a quote. Blank lines are skipped.
     /// </summary>
-    static List<List<string>> ParseCsv(string text)
+    static List<string[]> ParseCsv(string text)
     {
-        var rows = new List<List<string>>();
-        var row = new List<string>();
-        var cell = new StringBuilder();
-        bool quoted = false;
-        for (int i = 0; i <= text.Length; i++)
+        var rows = new List<string[]>();
+        using (var parser = new TextFieldParser(new StringReader(text)))
         {
-            char c = i < text.Length ? text[i] : '\n';
-            if (quoted)
+            parser.SetDelimiters(",");
+            parser.HasFieldsEnclosedInQuotes = true;
+            while (!parser.EndOfData)
             {
-                if (c != '"')
-                {
-                    cell.Append(c);
-                }
-                else if (i + 1 < text.Length && text[i + 1] == '"')
-                {
-                    cell.Append(c);
-                    i++;
-                }
-                else
-                {
-                    quoted = false;
-                }
-            }
-            else if (c == '"')
-            {
-                quoted = true;
-            }
-            else if (c == ',')
-            {
-                row.Add(cell.ToString());
-                cell.Clear();
-            }
-            else if (c == '\n')
-            {
-                row.Add(cell.ToString());
-                cell.Clear();
-                if (row.Count > 1 || row[0].Length > 0)
-                {
-                    rows.Add(row);
-                }
-                row = new List<string>();
-            }
-            else if (c != '\r')
-            {
-                cell.Append(c);
+                rows.Add(parser.ReadFields());
             }
         }
         return rows;

@@ -230,7 +230,7 @@ public static class Scenes
         jump.refreshTime = Time.fixedDeltaTime;
         jump.jumpButton = Button("Jump", controls, jump.Act);
         var attack = Ability<AttackAbility>(player);
-        attack.button = Button("Attack", controls, attack.Act);
+        attack.button = Button("Attack", controls, attack.Act, true);
         var jumpAttack = Ability<JumpAttackAbility>(player);
         jumpAttack.disableAbilityItself = false;
         jumpAttack.triggerCollider = trigger;

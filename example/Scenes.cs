@@ -87,9 +87,16 @@ public static class Scenes
         return new GameManager.Panel { state = state, gameObjects = new[] { Go(state.ToString(), canvas) } };
     }
 
+    /// <summary>Switched off, as the scene holds what the scripts open.</summary>
+    static GameObject Off(GameObject go)
+    {
+        go.SetActive(false);
+        return go;
+    }
+
     static GameObject Stars(Transform parent)
     {
-        return Go("Star", parent);
+        return Off(Go("Star", parent));
     }
 
     /// <summary>What both scenes hold: managers, canvas, panels of the given states, save, ads, sound.</summary>
@@ -120,10 +127,10 @@ public static class Scenes
         ui.moneyText = Add<Text>("Money", canvas);
         ui.fadeImage = Add<Image>("Fade", canvas);
         ui.fadeImage.color = new Color(0, 0, 0, 0);
-        ui.progressPanel = Go("Progress", canvas);
+        ui.progressPanel = Off(Go("Progress", canvas));
         ui.progressIcon = Add<Image>("Icon", ui.progressPanel.transform);
         ui.progressBar = Bar("Bar", ui.progressPanel.transform);
-        ui.recordsPanel = Go("Records", canvas);
+        ui.recordsPanel = Off(Go("Records", canvas));
         ui.metersText = Add<Text>("Meters", ui.recordsPanel.transform);
         ui.killsText = Add<Text>("Kills", ui.recordsPanel.transform);
         ui.spawnedText = Add<Text>("Spawned", ui.recordsPanel.transform);
@@ -136,7 +143,7 @@ public static class Scenes
         Add<Text>("Label", template.transform);
         legend.LegendPanels.Add(new MapLegendController.MapPanel
         {
-            legendPanel = Go("Legend", canvas),
+            legendPanel = Off(Go("Legend", canvas)),
             interfaceType = InterfaceTypes.Classic,
             templateLegendPoint = template,
             MapMarkTemplate = Go("MapMark", Go("MapMarkTemplates").transform, typeof(SpriteRenderer)),
@@ -152,8 +159,8 @@ public static class Scenes
         gm.settings = ScriptableObject.CreateInstance<GameManagerSettings>();
         gm.settings.licensesText = "Licenses";
         gm.interfaceChanger = changer;
-        gm.loadingPanel = Go("Loading", canvas);
-        gm.noMoneyPanel = Go("NoMoney", canvas);
+        gm.loadingPanel = Off(Go("Loading", canvas));
+        gm.noMoneyPanel = Off(Go("NoMoney", canvas));
         gm.infoText = Add<Text>("Info", canvas);
         gm.starsEnabled = new[] { Stars(canvas), Stars(canvas), Stars(canvas) };
         gm.starsDisabled = new[] { Stars(canvas), Stars(canvas), Stars(canvas) };
@@ -200,6 +207,7 @@ public static class Scenes
 
         var food = Box("Apple", Vector3.zero, Vector3.one, true, prefabs).gameObject.AddComponent<Food>();
         food.size = 1;
+        food.healthRestore = 25;
         var home = Box("Home", Vector3.zero, new Vector3(4, 2, 4), true, prefabs).gameObject.AddComponent<Home>();
         home.spawnObjectsTarget = Go("Spawn", home.transform).transform;
         SaveManager.Instance.animalKinds[0].homePrefab = home.gameObject;

@@ -72,6 +72,7 @@ public class Animal : MonoBehaviour
                 if (!string.IsNullOrEmpty(ability.cloudName) && ability.cloudName == row.name)
                 {
                     ability.ApplyCloudData(row);
+                    ability.UpdateLevel();
                 }
             }
         }

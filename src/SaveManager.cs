@@ -43,6 +43,15 @@ public class SaveManager : MonoBehaviour
         }
     }
 
+    // The cell outlives the scene, as the asset does: what it holds is saved before the next scene's Awake reads it.
+    void OnDestroy()
+    {
+        if (saveCell != null)
+        {
+            SaveData();
+        }
+    }
+
     public void SaveData()
     {
         PlayerPrefs.SetInt("MONEY", saveCell.MONEY);

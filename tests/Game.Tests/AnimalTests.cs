@@ -316,7 +316,7 @@ public class AnimalTests : World, IDisposable
         var health = player.GetAbility<Health>();
         var attack = player.GetAbility<JumpAttackAbility>();
         Assert.Equal(7, player.GetAbility<MoveAbility>().moveSpeed);
-        Assert.Equal(200, health.baseStats);
+        Assert.Equal((200f, 200f), (health.maxValue, health.Value));
         Assert.Equal(3, health.Regeneration);
         Assert.Equal(8, attack.baseCooldown);
         Assert.Equal(-2, attack.perLevelCoolDownBonus);

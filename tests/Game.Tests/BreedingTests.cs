@@ -65,7 +65,7 @@ public class BreedingTests : World
         Assert.Empty(born);
         Host.Run(4);
         Assert.Equal(0, UIController.Instance.fadeImage.color.a, 2);
-        Assert.Equal(2, born.Count);
+        Assert.Equal((2, 2), (born.Count, RecordsCounter.Instance.spawnedAnimals));
         foreach (var child in born)
         {
             Assert.Equal(Age.Child, child.GetAbility<AgeAbility>().age);

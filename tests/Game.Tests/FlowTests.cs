@@ -88,7 +88,7 @@ public class FlowTests : World
 
         Host.LoadScene("game");
         Host.Frame();
-        Assert.Equal((S.Game, 1f), (Gm.state, Time.timeScale));
+        Assert.Equal((S.Game, 1f, true, false), (Gm.state, Time.timeScale, Panel(S.Game).activeSelf, Panel(S.Tutorial).activeSelf));
         Assert.Same(classic, Gm.shopController);
     }
 
@@ -100,6 +100,9 @@ public class FlowTests : World
         Assert.Equal(("300", 300), (Money, PlayerPrefs.GetInt("MONEY")));
         Assert.True(Gm.Buy(100));
         Assert.Equal(("200", 200), (Money, SaveManager.Instance.saveCell.MONEY));
+        Host.LoadScene("game");
+        Host.Frame();
+        Assert.Equal("200", Money);
         Assert.False(Gm.Buy(500));
         Assert.Equal(("200", true), (Money, Gm.noMoneyPanel.activeSelf));
 
@@ -140,26 +143,35 @@ public class FlowTests : World
         Gm.Win();
         Assert.False(Gm.starsEnabled[1].activeSelf);
         Assert.Equal(3, PlayerPrefs.GetInt("levelStars2"));
+        Press(Gm.ButtonNextLevel);
+        Assert.Equal("749", Money);
     }
 
     [Fact]
     public void DeathLosesAndAnAngryAnimalEarnsItsRecords()
     {
+        Host.RegisterScene("game", () =>
+        {
+            Scenes.Game();
+            var boar = Scenes.Animal<Bot>("Boar", 1, new Vector3(-1, 1, 2));
+            boar.useGravity = false;
+            Scenes.Ability<Health>(boar);
+        });
         Game();
-        var health = Player.Instance.GetAbility<Health>();
+        var player = Player.Instance;
+        player.GetAbility<JumpAttackAbility>().Act();
+        Host.Run(1);
+        player.Joystick = new Vector2(0, 1);
+        Host.Run(1);
+        var health = player.GetAbility<Health>();
         health.ApplyDamage(null, "test", health.Value);
-        Assert.Equal((S.Lose, 0f, true, "0"), (Gm.state, Time.timeScale, Panel(S.Lose).activeSelf, Money));
+        var ui = UIController.Instance;
+        Assert.Equal((S.Lose, 0f, true, "0", false), (Gm.state, Time.timeScale, Panel(S.Lose).activeSelf, Money, ui.recordsPanel.activeSelf));
 
         Gm.settings.isAngryAnimal = true;
-        var records = RecordsCounter.Instance;
-        records.meters = 100;
-        records.killedAnimals = 4;
-        records.killedReward = 40;
-        records.spawnedAnimals = 4;
         Gm.Lose();
-        var ui = UIController.Instance;
-        Assert.Equal(new[] { "100", "4", "4", "100" }, new[] { ui.metersText.text, ui.killsText.text, ui.spawnedText.text, ui.totalText.text });
-        Assert.Equal(("100", 100), (Money, PlayerPrefs.GetInt("MONEY")));
+        Assert.Equal(new[] { "4", "1", "0", "12" }, new[] { ui.metersText.text, ui.killsText.text, ui.spawnedText.text, ui.totalText.text });
+        Assert.Equal((true, "12", 12), (ui.recordsPanel.activeSelf, Money, PlayerPrefs.GetInt("MONEY")));
     }
 
     [Fact]

@@ -41,7 +41,7 @@ public class ItemTests : World
         Host.Run(0.9f);
         Assert.Equal(20, health.Value, 1);
         Host.Run(0.2f);
-        Assert.Equal(35, health.Value, 1);
+        Assert.Equal(45, health.Value, 1);
         Assert.Same(food, destroyed);
         Assert.Null(go.transform.parent);
         Assert.False(eat.active);
@@ -60,7 +60,7 @@ public class ItemTests : World
         Reach(food);
         eat.Act();
         Host.Run(1.1f);
-        Assert.Equal(35, health.Value, 1);
+        Assert.Equal(45, health.Value, 1);
         Assert.Equal(0, food.progress);
         Assert.True(food != null && eat.active);
         Reach(food, 50);
@@ -75,7 +75,7 @@ public class ItemTests : World
         eat.Act();
         Host.Run(8);
         Assert.True(bush == null);
-        Assert.Equal(65, health.Value, 1);
+        Assert.Equal(75, health.Value, 1);
     }
 
     [Fact]

@@ -135,6 +135,7 @@ public class ScreenTests : World
         Assert.Equal((false, true, false, false, ""), (level.GetComponent<Button>().enabled, level.needInfo.activeSelf, level.buyLevel.activeSelf, level.starsBack.activeSelf, level.textLevelNumber.text));
         Assert.DoesNotContain(level.starsOpened, s => s.activeSelf);
 
+        level.starsOpened[2].SetActive(true);
         level.SetStars(2);
         Assert.Same(level.spriteButtonOpened, level.GetComponent<Image>().sprite);
         Assert.Equal((false, false, "2"), (level.locker.enabled, level.needInfo.activeSelf, level.textLevelNumber.text));
@@ -213,6 +214,7 @@ public class ScreenTests : World
         Host.Frame();
         Assert.Equal(Vector3.zero, panel.currentVector);
         panel.Drag(new PointerEventData { position = new Vector2(100, 300) });
+        Host.Frame();
         panel.PointerExit(data);
         Assert.Equal((false, Vector3.zero), (panel.active, panel.currentVector));
 

@@ -68,10 +68,8 @@ public abstract class ActiveAbility : Ability
     protected override void OnActivate()
     {
         base.OnActivate();
-        if (animal == Player.Instance)
+        if (animal == Player.Instance && button != null)
         {
-            // This path does not check that the button exists; only the deactivate path checks for
-            // a null button.
             if (changeInteractableValue) { button.interactable = true; }
             if (disableButtonOnDeactivate) { button.gameObject.SetActive(true); }
         }

@@ -58,8 +58,10 @@ public class Food : MonoBehaviour
         // Progress counts as at most 1, so the return value is only the part of the food actually
         // eaten.
         var startProgress = progress < 1 ? progress : 1;
+        var endProgress = startProgress;
         if (progress < 1) {
             progress += damage;
+            endProgress = progress < 1 ? progress : 1;
 
             if (progress >= 1) {
                 target.Ate(this);
@@ -91,8 +93,6 @@ public class Food : MonoBehaviour
                 }
             }
         }
-
-        var endProgress = progress < 1 ? progress : 1;
 
         return (endProgress - startProgress);
     }

@@ -106,7 +106,7 @@ public class JumpAttackAbility : ActiveAbility
                 }
                 // Returning true even when the target's health is already zero still ends the jump
                 // on that contact.
-                if (playerAbility) { ShowEnemyHealth(health.Value / health.maxValue); }
+                if (playerAbility && health != null) { ShowEnemyHealth(health.Value / health.maxValue); }
                 return true;
             }
         }

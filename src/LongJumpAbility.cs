@@ -164,9 +164,9 @@ public class LongJumpAbility : PassiveAbility
 
     void JumpAct()
     {
-        // jumpVector is stored in local space; gravity is added to it before it is turned into
-        // world space.
-        jumpVector += refreshTime * Physics.gravity;
+        // jumpVector is stored in local space; gravity, turned into local space, is added to it
+        // before it is turned into world space.
+        jumpVector += refreshTime * animal.animalTransform.InverseTransformDirection(Physics.gravity);
         Vector3 localJumpVector = animal.animalTransform.TransformDirection(jumpVector);
         if (animal.cc != null)
         {
@@ -176,9 +176,10 @@ public class LongJumpAbility : PassiveAbility
         {
             animal.rb.velocity = localJumpVector;
         }
+        // A jump that ends in the air ends as a landing does, so gravity and collisions come back.
         if (jumpedTime + maxJumpTime < Time.time)
         {
-            AddDeactivator(this);
+            AnimalOnCollisionEnter(null);
         }
         if (endurance != null)
         {
@@ -187,7 +188,7 @@ public class LongJumpAbility : PassiveAbility
             endurance.Value -= 20 * refreshTime;
             if (endurance.Value <= 0)
             {
-                AddDeactivator(this);
+                AnimalOnCollisionEnter(null);
                 WallMoveAbility ability = GetAbility<WallMoveAbility>();
                 if (ability != null)
                 {

@@ -117,6 +117,8 @@ public class MoveAbility : BaseMoveAbility
             slopeCoefficient = 1 - Vector3.Angle(Vector3.up, animal.animalTransform.up) / 90;
         }
         totalVelocity = animal.animalTransform.forward.XZ().normalized * moveDirection.z * moveSpeed * speedMultiplier * slopeCoefficient;
+        // Takes this step's animal contacts, so the list holds one step's contacts only.
+        trimmedVelocity = CheckContactedAnimals();
         if (animal.cc != null)
         {
             animal.cc.Move(totalVelocity * refreshTime);

@@ -60,6 +60,7 @@ public class Transform : Component, IEnumerable
     public Vector3 right => rotation * Vector3.right;
     public Vector3 up => rotation * Vector3.up;
     public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
+    public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
     public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
 
     public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);

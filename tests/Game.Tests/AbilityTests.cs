@@ -10,8 +10,10 @@ public class AbilityTests : World
         EatAbility eat = null;
         Endurance endurance = null;
         GameObject food = null;
+        AttackAbility buttonless = null;
         Load(() =>
         {
+            buttonless = Scenes.Ability<AttackAbility>(Scenes.Animal<Player>("Wolf", 0, Vector3.one * 9));
             bot = Scenes.Animal<Bot>("Goat", 0, Vector3.zero);
             eat = Scenes.Ability<EatAbility>(bot);
             eat.triggerCollider = Scenes.Trigger(bot);
@@ -21,6 +23,7 @@ public class AbilityTests : World
         });
         Assert.False(eat.active);
         Assert.False(eat.gameObject.activeSelf);
+        Assert.True(buttonless.active);
 
         eat.AddActivator(food);
         Assert.True(eat.active);

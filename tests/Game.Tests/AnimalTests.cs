@@ -109,7 +109,9 @@ public class AnimalTests : World, IDisposable
         var move = player.GetAbility<MoveAbility>();
         move.moveSound = new AudioClip();
         player.Joystick = new Vector2(0, 1);
+        move.AnimalOnCollisionStay(new Collision { collider = Object.FindObjectOfType<Bot>().cc, contacts = new ContactPoint[1] });
         Host.Run(1);
+        Assert.Empty(move.animalsContacts);
         Assert.Equal(4, player.transform.position.z, 2);
         Assert.Equal(1, player.animators[0].GetFloat("moveForward"), 2);
         Assert.True(Source(move.moveSound).isPlaying);
@@ -220,6 +222,7 @@ public class AnimalTests : World, IDisposable
         Host.Run(0.2f);
         Assert.False(jump.active);
         Assert.True(player.GetAbility<MoveAbility>().active);
+        Assert.True(player.cc.detectCollisions);
 
         player.transform.position = new Vector3(0, 50, 0);
         endurance.Value = 2;
@@ -301,6 +304,16 @@ public class AnimalTests : World, IDisposable
         Host.Frame();
         Assert.False(attack.active);
         Assert.False(attack.button.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void JumpAttackOnAnEnemyWithoutHealthEndsOnContact()
+    {
+        var player = Game(() => Scenes.Animal<Bot>("Rock", 1, new Vector3(-1, 1, 2)).useGravity = false);
+        var attack = player.GetAbility<JumpAttackAbility>();
+        attack.Act();
+        Host.Frame();
+        Assert.DoesNotContain(attack, player.GetAbility<MoveAbility>().deactivators);
     }
 
     [Fact]

@@ -76,6 +76,8 @@ public class ItemTests : World
         Host.Run(8);
         Assert.True(bush == null);
         Assert.Equal(75, health.Value, 1);
+        food.progress = 0.9f;
+        Assert.Equal(0.1f, food.Eat(eat, 0.2f), 3);
     }
 
     [Fact]

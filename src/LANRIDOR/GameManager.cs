@@ -106,7 +106,7 @@ namespace LANRIDOR {
         [Header("Game Parameters")]
         [SerializeField] bool isAngryAnimal = false;
         public bool IsAngryAnimal {
-            get { return settings.isAngryAnimal; }
+            get { return isAngryAnimal || settings.isAngryAnimal; }
         }
         public AudioClip[] music;
         public int paidVersionStartMoney {
@@ -617,6 +617,7 @@ namespace LANRIDOR {
                 if (currentPanel.useMainCam && !panel.useMainCam) {
                     cameraMain.targetTexture = mainScreenRenderTexture;
                     cameraMain.Render();
+                    Destroy(tempTexture2D);
                     tempTexture2D = RTImage(cameraMain);
                     cameraMain.targetTexture = null;
                     backgroundCamImage.texture = mainScreenRenderTexture;
@@ -689,7 +690,7 @@ namespace LANRIDOR {
             infoText.text = info;
             Color color = Color.white;
             infoText.color = color;
-            yield return new WaitForSeconds(3f);
+            yield return new WaitForSecondsRealtime(3f);
             var realTimeSinceStartup = Time.realtimeSinceStartup;
             // Fades alpha from 1 to 0 over one second of real time, so the fade still runs while
             // timeScale is 0.

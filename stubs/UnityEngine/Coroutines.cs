@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutine types (YieldInstruction, WaitForSeconds, WaitForFixedUpdate, AsyncOperation, Coroutine) and their stepping.
+// Stand-in for Unity's coroutine types (YieldInstruction, WaitForSeconds, WaitForSecondsRealtime, WaitForFixedUpdate, AsyncOperation, Coroutine) and their stepping.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -14,6 +14,17 @@ public sealed class WaitForSeconds : YieldInstruction
     internal readonly float seconds;
 
     public WaitForSeconds(float seconds)
+    {
+        this.seconds = seconds;
+    }
+}
+
+// Waits unscaled time, so it ends while Time.timeScale is 0.
+public sealed class WaitForSecondsRealtime : YieldInstruction
+{
+    internal readonly float seconds;
+
+    public WaitForSecondsRealtime(float seconds)
     {
         this.seconds = seconds;
     }
@@ -45,7 +56,7 @@ public sealed class Coroutine : YieldInstruction
         stack.Add(routine);
     }
 
-    // Null, a number or anything else waits one frame; WaitForSeconds scaled time; a Coroutine its end.
+    // Null, a number or anything else waits one frame; WaitForSeconds scaled time, WaitForSecondsRealtime unscaled; a Coroutine its end.
     bool Ready(bool fixedStep)
     {
         if (waitingFor is WaitForFixedUpdate)
@@ -57,7 +68,7 @@ public sealed class Coroutine : YieldInstruction
             return false;
         }
         var coroutine = waitingFor as Coroutine;
-        return coroutine != null ? coroutine.done : Time.now >= waitUntil - 1e-6;
+        return coroutine != null ? coroutine.done : (waitingFor is WaitForSecondsRealtime ? Time.realtime : Time.now) >= waitUntil - 1e-6;
     }
 
     // Runs to the next yield that waits, or to the end.
@@ -89,7 +100,8 @@ public sealed class Coroutine : YieldInstruction
             {
                 waitingFor = top.Current;
                 waitFrame = Time.frameCount;
-                waitUntil = waitingFor is WaitForSeconds ? Time.now + ((WaitForSeconds)waitingFor).seconds : 0;
+                waitUntil = waitingFor is WaitForSeconds ? Time.now + ((WaitForSeconds)waitingFor).seconds
+                    : waitingFor is WaitForSecondsRealtime ? Time.realtime + ((WaitForSecondsRealtime)waitingFor).seconds : 0;
                 return;
             }
         }

@@ -168,7 +168,7 @@ public class FlowTests : World
         var ui = UIController.Instance;
         Assert.Equal((S.Lose, 0f, true, "0", false), (Gm.state, Time.timeScale, Panel(S.Lose).activeSelf, Money, ui.recordsPanel.activeSelf));
 
-        Gm.settings.isAngryAnimal = true;
+        Gm.SetAngryAnimal(true);
         Gm.Lose();
         Assert.Equal(new[] { "4", "1", "0", "12" }, new[] { ui.metersText.text, ui.killsText.text, ui.spawnedText.text, ui.totalText.text });
         Assert.Equal((true, "12", 12), (ui.recordsPanel.activeSelf, Money, PlayerPrefs.GetInt("MONEY")));

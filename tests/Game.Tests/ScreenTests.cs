@@ -22,16 +22,24 @@ public class ScreenTests : World
         Player.Instance.transform.position = new Vector3(3, 0, 4);
         var mark = Player.Instance.mapMark.transform;
         mark.position = new Vector3(3, 150, 4);
+        Gm.cameraMain = Scenes.Add<Camera>("Main");
+        Gm.otherCamera = Scenes.Add<Camera>("Other");
+        Gm.backgroundCamImage = Scenes.Add<RawImage>("Background");
+        Gm.panels.ForEach(p => p.useMainCam = p.state == S.Game);
+        var shots = new List<Texture2D>();
         foreach (var (state, button) in new (S, Action<bool>)[] { (S.Pause, Gm.ButtonPause), (S.Shop, Gm.ButtonShop), (S.Map, Gm.ButtonMap) })
         {
             var panel = Gm.panels.Find(p => p.state == state).gameObjects[0];
             button(true);
+            shots.Add(Gm.tempTexture2D);
             Assert.Equal((state, 0f, true, false), (Gm.state, Time.timeScale, panel.activeSelf, Gm.panels[0].gameObjects[0].activeSelf));
             button(false);
             Assert.Equal((S.Game, 1f, false), (Gm.state, Time.timeScale, panel.activeSelf));
         }
         Assert.Equal(new Vector3(3, 100, 4), MapController.Instance.mapCamera.transform.position);
         Assert.Equal(95, mark.position.y, 3);
+        Host.Frame();
+        Assert.Equal(new[] { false, false, true }, shots.ConvertAll(t => t != null));
     }
 
     [Fact]

@@ -67,14 +67,13 @@ public class MoveAbility : BaseMoveAbility
     {
         if(pathFindAbility.active)
         {
-            var dir = pathFindAbility.moveDirection;
-            moveDirection = dir.XZ();
+            moveDirection = pathFindAbility.moveDirection.XZ();
         }
         if((animal as Bot).mustLookOnTarget && pathFindAbility.TargetReached && pathFindAbility.target != null)
         {
-            var lookRotatePos = Quaternion.LookRotation((pathFindAbility.target.position - transform.position).XZ(), Vector3.up);
+            var lookRotation = Quaternion.LookRotation((pathFindAbility.target.position - transform.position).XZ(), Vector3.up);
             // Turn step scales with refreshTime and rotateSpeed, normalised by 90 degrees.
-            animal.animalTransform.rotation = Quaternion.Lerp(animal.animalTransform.rotation, lookRotatePos, refreshTime * rotateSpeed / 90);
+            animal.animalTransform.rotation = Quaternion.Lerp(animal.animalTransform.rotation, lookRotation, refreshTime * rotateSpeed / 90);
         }
     }
 
@@ -99,10 +98,10 @@ public class MoveAbility : BaseMoveAbility
     {
         base.UpdateAnimator();
 
-        var run = Mathf.Abs(moveDirection.x);
+        var xDirAbs = Mathf.Abs(moveDirection.x);
         // A small 0.1 subtraction while turning lowers the forward blend during strong side input.
-        var run2 = run > 0.1f ? 0.1f : 0;
-        var moveF = Mathf.Lerp(animal.animators[0].GetFloat("moveForward") - run2, moveDirection.z * speedMultiplier, Time.deltaTime * 12);
+        var kick = xDirAbs > 0.1f ? 0.1f : 0;
+        var moveF = Mathf.Lerp(animal.animators[0].GetFloat("moveForward") - kick, moveDirection.z * speedMultiplier, Time.deltaTime * 12);
         RotateModel(moveF);
     }
 
@@ -151,10 +150,10 @@ public class MoveAbility : BaseMoveAbility
         {
             var tr = animal.animators[0].transform;
             var to = -zRotateAngle * forward * moveDirection.x;
-            var z = tr.eulerAngles;
+            var euler = tr.eulerAngles;
             // Euler z above 180 is a negative angle, so the target is shifted by 360 to lerp the
             // short way.
-            if (z.z > 180)
+            if (euler.z > 180)
             {
                 to += 360;
             }
@@ -217,8 +216,8 @@ public class MoveAbility : BaseMoveAbility
 
     public override void AnimalOnCollisionStay(Collision col)
     {
-        var anim2 = col.collider.GetComponent<Animal>();
-        if(anim2 != null)
+        var contactedAnimal = col.collider.GetComponent<Animal>();
+        if(contactedAnimal != null)
         {
             animalsContacts.Add(col.contacts[0]);
         }

@@ -167,14 +167,14 @@ public class LongJumpAbility : PassiveAbility
         // jumpVector is stored in local space; gravity, turned into local space, is added to it
         // before it is turned into world space.
         jumpVector += refreshTime * animal.animalTransform.InverseTransformDirection(Physics.gravity);
-        Vector3 localJumpVector = animal.animalTransform.TransformDirection(jumpVector);
+        Vector3 worldJumpVector = animal.animalTransform.TransformDirection(jumpVector);
         if (animal.cc != null)
         {
-            animal.cc.Move(localJumpVector * refreshTime);
+            animal.cc.Move(worldJumpVector * refreshTime);
         }
         else
         {
-            animal.rb.velocity = localJumpVector;
+            animal.rb.velocity = worldJumpVector;
         }
         // A jump that ends in the air ends as a landing does, so gravity and collisions come back.
         if (jumpedTime + maxJumpTime < Time.time)

@@ -124,8 +124,8 @@ public class MakeChildAbility : ActiveAbility, IItemChecker
         Instantiate(GamePrefabs.Prefabs.makeChildParticles, female.animal.animalTransform.position, GamePrefabs.Prefabs.makeChildParticles.transform.rotation);
 
         // Two-second pause for the particle effect before the screen fades.
-        var wt = Time.time + 2;
-        while(wt > Time.time)
+        var endTime = Time.time + 2;
+        while(endTime > Time.time)
         {
             yield return 0;
         }

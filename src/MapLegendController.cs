@@ -82,9 +82,9 @@ public class MapLegendController : MonoBehaviour
                 {
                     // Only the panel matching the current type stays visible; with duplicates the
                     // last match is used.
-                    var b = panel.interfaceType == interfaceType;
-                    panel.legendPanel.SetActive(b);
-                    if (b)
+                    var isCurrent = panel.interfaceType == interfaceType;
+                    panel.legendPanel.SetActive(isCurrent);
+                    if (isCurrent)
                     {
                         currentMapPanel = panel;
                     }
@@ -101,30 +101,29 @@ public class MapLegendController : MonoBehaviour
     {
         if (currentMapPanel.templateLegendPoint != null && currentMapPanel.mapMarks.Length > 0)
         {
-           var iPointScale = Vector3.one;
-            foreach (var Point in currentMapPanel.mapMarks)
+            foreach (var point in currentMapPanel.mapMarks)
             {
                 var newPoint = Instantiate(currentMapPanel.templateLegendPoint);
                 var pointImage = newPoint.GetComponentInChildren<Image>();
                 if (pointImage)
                 {
                     // A sprite wins over colour; the colour only applies when no sprite is set.
-                    if (Point.pointSprite != null)
+                    if (point.pointSprite != null)
                     {
-                        pointImage.sprite = Point.pointSprite;
+                        pointImage.sprite = point.pointSprite;
                     }
                     else
                     {
-                        pointImage.color = Point.pointColor;
+                        pointImage.color = point.pointColor;
                     }
                 }
                 var pointText = newPoint.GetComponentInChildren<Text>();
                 if (pointText)
                 {
-                    pointText.text = " - " + Point.pointDescription;
+                    pointText.text = " - " + point.pointDescription;
                 }
                 newPoint.transform.SetParent(currentMapPanel.legendPanel.transform);
-                newPoint.transform.localScale = iPointScale;
+                newPoint.transform.localScale = Vector3.one;
             }
             // The template is hidden after copying so it is not shown as a legend entry itself.
             currentMapPanel.templateLegendPoint.SetActive(false);
@@ -178,11 +177,10 @@ public class MapLegendController : MonoBehaviour
                 newMarkPoint.transform.SetParent(MapMarksContainer);
             }
             //если нужно создать маркер для animal: находим его и запоминаем
-            var targetPosMark = newMarkPoint.transform;
-            var newmapObject = new MapObject();
-            newmapObject.mapMark = targetPosMark;
-            newmapObject.mapObjectTransform = targetPos;
-            newmapObject.objectType = pointType;
+            var newMapObject = new MapObject();
+            newMapObject.mapMark = newMarkPoint.transform;
+            newMapObject.mapObjectTransform = targetPos;
+            newMapObject.objectType = pointType;
 
             var pointSprite = newMarkPoint.GetComponentInChildren<SpriteRenderer>();
             var pointMesh = newMarkPoint.GetComponentInChildren<MeshRenderer>();
@@ -221,8 +219,8 @@ public class MapLegendController : MonoBehaviour
             var objectAnimal = targetPos.GetComponentInChildren<Animal>(true);
             if (objectAnimal != null)
             {
-                newmapObject.isPlayer = (objectAnimal == Player.Instance);
-                newmapObject.objectAnimal = objectAnimal;
+                newMapObject.isPlayer = (objectAnimal == Player.Instance);
+                newMapObject.objectAnimal = objectAnimal;
                 objectAnimal.mapMark = newMarkPoint;
                 var objectAnimalHealth = objectAnimal.GetAbility<Health>();
                 if (objectAnimalHealth != null)
@@ -232,7 +230,7 @@ public class MapLegendController : MonoBehaviour
                     objectAnimalHealth.Death += DeleteMapMark;
                 }
             }
-            mapObjectsList.Add(newmapObject);
+            mapObjectsList.Add(newMapObject);
         }
     }
     public void DeleteMapMark(Health objectAnimalHealth, string source)

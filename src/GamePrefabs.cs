@@ -122,8 +122,7 @@ public class GamePrefabs : MonoBehaviour
                 go.tag = tag;
             }
 
-            var spwned = new Spawned(go, point);
-            spawned.Add(spwned);
+            spawned.Add(new Spawned(go, point));
             usefulPoints.Remove(point);
         }
 
@@ -183,7 +182,7 @@ public class GamePrefabs : MonoBehaviour
     private string sceneName;
     private bool isHerbivore;
 
-    private YieldInstruction yi = new WaitForSeconds(0.5f);
+    private YieldInstruction checkWait = new WaitForSeconds(0.5f);
 
     private void Awake()
     {
@@ -246,7 +245,7 @@ public class GamePrefabs : MonoBehaviour
     private IEnumerator CheckPrefabs()
     {
         while (true) {
-            yield return yi;
+            yield return checkWait;
             foreach (var item in items) {
                 if (item.spawn) {
                     if (isHerbivore || !item.onlyForHerbivore) {
@@ -275,8 +274,7 @@ public class GamePrefabs : MonoBehaviour
         var list = new List<Object>();
 
         foreach (var item in items) {
-            var what = item.items.FindAll(match);
-            list.AddRange(what);
+            list.AddRange(item.items.FindAll(match));
         }
 
         return list;

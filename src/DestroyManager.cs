@@ -35,7 +35,7 @@ public class DestroyManager : MonoBehaviour
                     // выстрел рейкастом и проверка на землю
                     var ray = new Ray(fallStartPos + Vector3.up, Vector3.down);
                     RaycastHit hit;
-                    if (Physics.SphereCast(ray, 1f, out hit, 100f, (int)GamePrefabs.Prefabs.onDeathFallLayerMask, QueryTriggerInteraction.Ignore))
+                    if (Physics.SphereCast(ray, 1f, out hit, 100f, GamePrefabs.Prefabs.onDeathFallLayerMask, QueryTriggerInteraction.Ignore))
                     {
                         // A hit point at the world origin is treated as no ground, and falling is
                         // turned off.
